@@ -1,4 +1,5 @@
 using System;
+using System.Linq.Expressions;
 using System.Reflection;
 
 namespace WELNEVEL.SystemEx
@@ -27,6 +28,17 @@ namespace WELNEVEL.SystemEx
 			// NullReferenceException instead.
 			remoteStackTraceString.SetValue( ex, ex.StackTrace + Environment.NewLine );
 			throw ex;
+		}
+
+		/// <summary>
+		/// Throws <code>ArgumentNullException</code> when the value is null
+		/// </summary>
+		/// <param name="value">The value to check.</param>
+		/// <param name="expression">The expression naming the value, e.g. <code>() => value</code>.</param>
+		public static void ThrowIfNull( this object value, Expression<Func<object>> expression )
+		{
+			if ( value == null )
+				throw new ArgumentNullException( Property.GetPropertyName( expression ) );
 		}
 	}
 }
