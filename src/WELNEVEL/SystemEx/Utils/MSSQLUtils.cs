@@ -1,11 +1,12 @@
 using System;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace WELNEVEL.SystemEx.Utils {
 	/// <summary>
-	/// Spaces and commas split the input into terms, and every term becomes a quoted prefix term
-	/// joined by AND. For example, "foo 3,5" gives "foo*" AND "3.5*".
+	/// Spaces and commas not between digits split the input into terms, and every term becomes a
+	/// quoted prefix term joined by AND. For example, "foo 3,5" gives "foo*" AND "3.5*".
 	/// </summary>
 	public class MSSQLUtils {
 		/// <summary>
@@ -20,9 +21,10 @@ namespace WELNEVEL.SystemEx.Utils {
 			// trim
 			var search = text.Trim();
 
-			// split on the basic word delimiters (comma and space)
-			var terms = search.Split( new[]{ ' ', ','}, 
-				StringSplitOptions.RemoveEmptyEntries );
+			// split on the basic word delimiters (comma and space); a comma between two digits is
+			// a decimal mark and stays in its term
+			var terms = Regex.Split( search, @" |(?<!\d),|,(?!\d)" )
+				.Where( term => term.Length > 0 );
 
 			// process the terms
 			var str = new StringBuilder();
