@@ -33,18 +33,25 @@ namespace WELNEVEL.SystemEx.Tests
         public void WaitAndGetBlockUntilAdded()
         {
             var pool = new ResourcePool<string>();
-            Task<string> waiting = Task.Factory.StartNew(() => { pool.Wait(); return pool.Get(); }, TaskCreationOptions.LongRunning);
+            // One thread waits and one gets: an added resource must reach the getter, even though
+            // the waiter blocked first. The waiter takes nothing and may see the pool empty again.
+            Task waiting = Task.Factory.StartNew(pool.Wait, TaskCreationOptions.LongRunning);
+            Thread.Sleep(100);
+            Task<string> getting = Task.Factory.StartNew(pool.Get, TaskCreationOptions.LongRunning);
             var queue = new BlockingQueue<int>();
             Task<int> queued = Task.Factory.StartNew(() => queue.Get(), TaskCreationOptions.LongRunning);
 
             Thread.Sleep(100);
             Assert.False(waiting.IsCompleted);
+            Assert.False(getting.IsCompleted);
             Assert.False(queued.IsCompleted);
             pool.Add("x");
             queue.Enqueue(7);
 
+            Assert.True(getting.Wait(Timeout));
+            Assert.Equal("x", getting.Result);
+            pool.Add("y");
             Assert.True(waiting.Wait(Timeout));
-            Assert.Equal("x", waiting.Result);
             Assert.True(queued.Wait(Timeout));
             Assert.Equal(7, queued.Result);
         }
@@ -71,6 +78,19 @@ namespace WELNEVEL.SystemEx.Tests
 
             done = Run(new ThreadWorker(), (s, e) => { throw new InvalidOperationException("boom"); }, w => w.Wait());
             Assert.Equal("boom", done.Error.Message);
+        }
+
+        [Fact]
+        public void ThreadWorkerWakesEveryWaiter()
+        {
+            var gate = new ManualResetEvent(false);
+            Run(new ThreadWorker(), (s, e) => gate.WaitOne(), w =>
+            {
+                Task[] waiters = { Task.Factory.StartNew(w.Wait, TaskCreationOptions.LongRunning), Task.Factory.StartNew(w.Wait, TaskCreationOptions.LongRunning) };
+                Thread.Sleep(100);
+                gate.Set();
+                Assert.True(Task.WaitAll(waiters, Timeout));
+            });
         }
 
         [Fact]

@@ -40,6 +40,14 @@ namespace WELNEVEL.SystemEx.Tests
             Assert.Equal(5, meeting.Longitude, 1e-9);
             Assert.Equal(0, meeting.Latitude, 1e-9);
             Assert.Null(Origin.Intersection(new Coordinate(0, 0), 90, 0));
+
+            // Points on one meridian, where rounding takes the bearing ratio past -1 or 1.
+            var south = new Coordinate(0, -4);
+            var north = new Coordinate(0, 4);
+            meeting = south.Intersection(north, 45, 135);
+            Assert.Equal(0, meeting.Latitude, 1e-9);
+            Assert.Equal(45, south.Bearing(meeting), 1e-6);
+            Assert.Equal(135, north.Bearing(meeting), 1e-6);
         }
 
         [Fact]
@@ -53,6 +61,7 @@ namespace WELNEVEL.SystemEx.Tests
             Assert.Equal("12° 30' 45.00\" N07° 15' 00.00\" W", c.ToString("DMS", inv));
             Assert.Equal("12° 30' 45.00\" N", c.LatitudeToString("DMS", inv));
             Assert.Equal("07° 15.0000' W", c.LongitudeToString("DM", inv));
+            Assert.Equal("53° 33' 00.00\" N", new Coordinate(0, 53.55).LatitudeToString("DMS", inv));
             Assert.Throws<ArgumentException>(() => c.ToString("X", inv));
             Assert.Throws<ArgumentException>(() => c.LatitudeToString("X", inv));
             Assert.Null(new Coordinate(double.NaN, 1).ToString());

@@ -27,7 +27,7 @@ namespace WELNEVEL.SystemEx.Tests
             Assert.Equal(90, (Math.PI / 2).RadiansToDegrees(), 1e-12);
             using (new CultureScope("en-US"))
             {
-                Assert.Equal("-|1.50", string.Format(new DoubleFormatter("-"), "{0:F2}|{1:F2}", double.NaN, 1.5));
+                Assert.Equal("-|1.50|", string.Format(new DoubleFormatter("-"), "{0:F2}|{1:F2}|{2}", double.NaN, 1.5, null));
             }
         }
 

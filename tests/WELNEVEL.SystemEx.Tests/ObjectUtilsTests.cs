@@ -14,11 +14,24 @@ namespace WELNEVEL.SystemEx.Tests
             public string Secret;
         }
 
-        public class Node
+        public class Counted
+        {
+            private int _count;
+
+            public int Count
+            {
+                get { return _count; }
+                set { _count = value; }
+            }
+        }
+
+        public class Node : Counted
         {
             public string Name;
             public Node Child;
+            public Node Parent;
             public int[] Values;
+            public int[,] Grid;
             public event EventHandler Changed;
 
             public void RaiseChanged()
@@ -80,6 +93,16 @@ namespace WELNEVEL.SystemEx.Tests
             copy.RaiseChanged();
             Assert.Equal(1, raised);
             Assert.Throws<ArgumentNullException>(() => ObjectUtils.DeepCopyByReflection<Node>(null));
+
+            // A private field of the base class, a two-dimensional array and a back-reference.
+            node.Count = 3;
+            node.Grid = new[,] { { 1, 2 }, { 3, 4 } };
+            node.Child.Parent = node;
+            copy = ObjectUtils.DeepCopyByReflection(node);
+            Assert.Equal(3, copy.Count);
+            Assert.NotSame(node.Grid, copy.Grid);
+            Assert.Equal(node.Grid, copy.Grid);
+            Assert.Same(copy, copy.Child.Parent);
         }
     }
 }

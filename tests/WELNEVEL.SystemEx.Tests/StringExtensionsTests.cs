@@ -26,6 +26,11 @@ namespace WELNEVEL.SystemEx.Tests
             }
             using (new CultureScope("en-US"))
             {
+                // The comma is a decimal point, not the en-US group separator; null gives the default.
+                Assert.Equal(1.5, "1,5".ParseDouble());
+                Assert.Equal(1.5, "1,5".ParseDouble(0));
+                Assert.Equal(7, ((string)null).ParseDouble(7));
+                Assert.False(((string)null).IsNumber());
                 Assert.Equal(42, "42".ParseInt());
                 Assert.Equal(5, "x".ParseInt(5));
                 Assert.Equal(-9000000000L, "-9000000000".ParseLong());
@@ -84,6 +89,7 @@ namespace WELNEVEL.SystemEx.Tests
             Assert.True("abc123".IsMatch(@"^[a-c]+\d+$"));
             Assert.True("Hello World".ContainsIgnoreCase("WORLD"));
             Assert.Equal(@"b\c.txt", "file:///a/b/c.txt".MakeRelativePath("file:///a/"));
+            Assert.Equal(@"a b\c.txt", "file:///x/a b/c.txt".MakeRelativePath("file:///x/"));
 
             byte[] bytes = "héllo".GetBytes(Encoding.UTF8);
             Assert.Equal(6, bytes.Length);

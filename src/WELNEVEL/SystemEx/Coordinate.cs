@@ -102,8 +102,8 @@ namespace WELNEVEL.SystemEx
 
         /// <summary>
         /// Compares with exact double equality, so positions that differ only by rounding are
-        /// unequal. Equals is overridden but GetHashCode is not, so hashed collections fall back to
-        /// reference hashing.
+        /// unequal. GetHashCode follows the same values, so equal coordinates meet in hashed
+        /// collections.
         /// </summary>
         public static bool operator ==(Coordinate c1, Coordinate c2)
         {
@@ -133,6 +133,11 @@ namespace WELNEVEL.SystemEx
                 return false;
             else
                 return (this == (Coordinate)obj);
+        }
+
+        public override int GetHashCode()
+        {
+            return Latitude.GetHashCode() ^ Longitude.GetHashCode();
         }
         #endregion //Equality
 
@@ -271,11 +276,11 @@ namespace WELNEVEL.SystemEx
             if (dist12 == 0)
                 return null;
             // initial/final bearings between points
-            double brngA = Math.Acos((Math.Sin(lat2) - Math.Sin(lat1) * Math.Cos(dist12)) / (Math.Sin(dist12) * Math.Cos(lat1)));
+            // The cosines are kept within -1..1, which rounding can leave for points on one meridian.
+            double brngA = Math.Acos(Math.Max(-1, Math.Min(1, (Math.Sin(lat2) - Math.Sin(lat1) * Math.Cos(dist12)) / (Math.Sin(dist12) * Math.Cos(lat1)))));
             if (double.IsNaN(brngA)) // protect against rounding
                 brngA = 0d;
-            // brngB has no NaN guard, unlike brngA.
-            double brngB = Math.Acos((Math.Sin(lat1) - Math.Sin(lat2) * Math.Cos(dist12)) / (Math.Sin(dist12) * Math.Cos(lat2)));
+            double brngB = Math.Acos(Math.Max(-1, Math.Min(1, (Math.Sin(lat1) - Math.Sin(lat2) * Math.Cos(dist12)) / (Math.Sin(dist12) * Math.Cos(lat2)))));
             double brng12, brng21;
             // Chooses the initial bearing 1->2 and 2->1 depending on whether other lies east or
             // west of this point.
@@ -320,13 +325,14 @@ namespace WELNEVEL.SystemEx
         internal void GetDM(out int latDeg, out double latMin, out bool north,
                                 out int lonDeg, out double lonMin, out bool east)
         {
+            // Rounded to the printed 0.0001 minute first, so minutes never show as 60.0000.
             north = this.Latitude >= 0.0;
-            double lat = Math.Abs(this.Latitude);
+            double lat = Math.Round(Math.Abs(this.Latitude) * 600000.0) / 600000.0;
             latDeg = (int)Math.Floor(lat);
             latMin = (lat - latDeg) * 60.0;
 
             east = this.Longitude >= 0.0;
-            double lon = Math.Abs(this.Longitude);
+            double lon = Math.Round(Math.Abs(this.Longitude) * 600000.0) / 600000.0;
             lonDeg = (int)Math.Floor(lon);
             lonMin = (lon - lonDeg) * 60.0;
         }
@@ -334,23 +340,22 @@ namespace WELNEVEL.SystemEx
         internal void GetDMS(out int latDeg, out int latMin, out double latSec, out bool north,
                                 out int lonDeg, out int lonMin, out double lonSec, out bool east)
         {
-            // Zero counts as north and east here, but the D format in ToString shows zero as S and
-            // W because it tests > 0.
+            // Rounded to the printed 0.01 second first, and minutes and seconds come from the whole
+            // count of hundredths of a second, so seconds never show as 60.00.
             north = this.Latitude >= 0.0;
-            double lat = Math.Abs(this.Latitude);
+            double lat = Math.Round(Math.Abs(this.Latitude) * 360000.0) / 360000.0;
             latDeg = (int)Math.Floor(lat);
             lat -= latDeg;
-            latMin = (int)Math.Floor(lat * 60.0);
-            // Example: 0.5125 degrees gives 30 minutes and 45 seconds. Seconds are not rounded, so
-            // formatting can show 60.00.
-            latSec = ((lat * 60.0) - latMin) * 60.0;
+            latMin = (int)Math.Floor(Math.Round(lat * 360000.0) / 6000.0);
+            // Example: 0.5125 degrees gives 30 minutes and 45 seconds.
+            latSec = Math.Round(lat * 360000.0) % 6000.0 / 100.0;
 
             east = this.Longitude >= 0.0;
-            double lon = Math.Abs(this.Longitude);
+            double lon = Math.Round(Math.Abs(this.Longitude) * 360000.0) / 360000.0;
             lonDeg = (int)Math.Floor(lon);
             lon -= lonDeg;
-            lonMin = (int)Math.Floor(lon * 60.0);
-            lonSec = ((lon * 60.0) - lonMin) * 60.0;
+            lonMin = (int)Math.Floor(Math.Round(lon * 360000.0) / 6000.0);
+            lonSec = Math.Round(lon * 360000.0) % 6000.0 / 100.0;
         }
 
         /// <summary>
@@ -395,8 +400,8 @@ namespace WELNEVEL.SystemEx
             {
                 case D_FORMAT_NAME:
                     // decimal degrees
-                    sb.AppendFormat(formatProvider, D_FORMAT_STRING, Math.Abs(this.Latitude), (this.Latitude > 0.0) ? NORTH_FORMAT : SOUTH_FORMAT);
-                    sb.AppendFormat(formatProvider, D_FORMAT_STRING, Math.Abs(this.Longitude), (this.Longitude > 0.0) ? EAST_FORMAT : WEST_FORMAT);
+                    sb.AppendFormat(formatProvider, D_FORMAT_STRING, Math.Abs(this.Latitude), (this.Latitude >= 0.0) ? NORTH_FORMAT : SOUTH_FORMAT);
+                    sb.AppendFormat(formatProvider, D_FORMAT_STRING, Math.Abs(this.Longitude), (this.Longitude >= 0.0) ? EAST_FORMAT : WEST_FORMAT);
                     break;
                 case DM_FORMAT_NAME:
                     // decimal degrees and minutes
@@ -446,7 +451,7 @@ namespace WELNEVEL.SystemEx
             {
                 case D_FORMAT_NAME:
                     // decimal degrees
-                    sb.AppendFormat(formatProvider, D_FORMAT_STRING, Math.Abs(this.Latitude), (this.Latitude > 0.0) ? NORTH_FORMAT : SOUTH_FORMAT);
+                    sb.AppendFormat(formatProvider, D_FORMAT_STRING, Math.Abs(this.Latitude), (this.Latitude >= 0.0) ? NORTH_FORMAT : SOUTH_FORMAT);
                     break;
                 case DM_FORMAT_NAME:
                     // decimal degrees and minutes
@@ -492,7 +497,7 @@ namespace WELNEVEL.SystemEx
             {
                 case D_FORMAT_NAME:
                     // decimal degrees
-                    sb.AppendFormat(formatProvider, D_FORMAT_STRING, Math.Abs(this.Longitude), (this.Longitude > 0.0) ? EAST_FORMAT : WEST_FORMAT);
+                    sb.AppendFormat(formatProvider, D_FORMAT_STRING, Math.Abs(this.Longitude), (this.Longitude >= 0.0) ? EAST_FORMAT : WEST_FORMAT);
                     break;
                 case DM_FORMAT_NAME:
                     // decimal degrees and minutes

@@ -81,7 +81,8 @@ namespace WELNEVEL.SystemEx
 			{
 				var memberExpression = (MemberExpression)expression;
 
-				if ( memberExpression.Expression.NodeType == ExpressionType.MemberAccess )
+				// A static member has no inner expression and gives its own name.
+				if ( memberExpression.Expression != null && memberExpression.Expression.NodeType == ExpressionType.MemberAccess )
 				{
 					return GetMemberName( memberExpression.Expression ) + "." + memberExpression.Member.Name;
 				}

@@ -25,8 +25,8 @@ namespace WELNEVEL.SystemEx
             try
             {
                 freeResource.Enqueue (resource);
-                // The pulse wakes one thread blocked in Wait or Get.
-                Monitor.Pulse (freeResource);
+                // Every thread blocked in Wait or Get is woken, since a woken Wait takes nothing.
+                Monitor.PulseAll (freeResource);
             }
             finally
             {
@@ -138,8 +138,8 @@ namespace WELNEVEL.SystemEx
             Monitor.Enter(freeResource);
             try
             {
-                // The pulse happens whether or not anything was requeued.
-                Monitor.Pulse(freeResource);
+                // The pulse happens whether or not anything was requeued, and wakes every waiter.
+                Monitor.PulseAll(freeResource);
             }finally
             {
                 Monitor.Exit(freeResource);

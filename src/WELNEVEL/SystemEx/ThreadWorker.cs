@@ -220,14 +220,13 @@ namespace WELNEVEL.SystemEx
             {
                 _thread = null;
 
-                // Cleared before the pulse so the woken waiter's loop exits. Pulse wakes one
-                // waiter.
+                // Cleared before the pulse so the woken waiters' loops exit. Every waiter is woken.
                 IsBusy = false;
                 CancellationPending = false;
 
                 lock(_abortLocker)
                 {
-                    Monitor.Pulse(_abortLocker);
+                    Monitor.PulseAll(_abortLocker);
                 }
             }
         }

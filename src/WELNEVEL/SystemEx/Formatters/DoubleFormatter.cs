@@ -28,7 +28,7 @@ namespace WELNEVEL.SystemEx.Formatters
                 }
             }
             if (arg is IFormattable) return ((IFormattable)arg).ToString(format, formatProvider);
-            return arg.ToString();
+            return arg == null ? string.Empty : arg.ToString();
         }
 
         public object GetFormat(Type formatType)

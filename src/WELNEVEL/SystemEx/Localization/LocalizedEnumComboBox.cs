@@ -82,9 +82,10 @@ namespace WELNEVEL.SystemEx.Localization
                     if (_selectionIndex.TryGetValue(obj, out obj1))
                     {
                         // Removed before the assignment, so the next coercion for this combo can
-                        // add again.
+                        // add again. A value of an earlier EnumType is not restored.
                         _selectionIndex.Remove(obj);
-                        (obj as LocalizedEnumComboBox).SelectedEnumValue = obj1;
+                        if (obj1 == null || obj1.GetType().Equals((obj as LocalizedEnumComboBox).EnumType))
+                            (obj as LocalizedEnumComboBox).SelectedEnumValue = obj1;
                     }
                 }
             }
@@ -92,13 +93,15 @@ namespace WELNEVEL.SystemEx.Localization
 
         /// <summary>
         /// Coercion runs before the new ItemsSource is applied, so the current selection is saved
-        /// here. Add throws if an entry for this combo is still pending.
+        /// here. It is saved only for a new list, since an unchanged one gets no change callback
+        /// to take the entry back.
         /// </summary>
         private static object ItemsSourceCoerceCallback(DependencyObject obj, object o)
         {
             lock (_locker)
             {
-                _selectionIndex.Add(obj, ((obj as LocalizedEnumComboBox).SelectedEnumValue));
+                if (!ReferenceEquals(o, (obj as LocalizedEnumComboBox).ItemsSource))
+                    _selectionIndex.Add(obj, ((obj as LocalizedEnumComboBox).SelectedEnumValue));
             }
 
             return o;

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.AccessControl;
@@ -206,14 +207,15 @@ namespace WELNEVEL.SystemEx.Utils
             if (obj == null)
                 throw new ArgumentNullException("Object cannot be null");
 
-            return (T)Process(obj);
+            return (T)Process(obj, new ConditionalWeakTable<object, object>());
         }
 
         /// <summary>
         /// Recursive worker for DeepCopyByReflection. It returns a new instance for arrays and
-        /// classes, and the same value for value types and strings.
+        /// classes, and the same value for value types and strings. copies maps each object already
+        /// copied to its copy, so shared and circular references are copied once.
         /// </summary>
-        private static object Process(object obj)
+        private static object Process(object obj, ConditionalWeakTable<object, object> copies)
         {
             if (obj == null)
                 return null;
@@ -225,14 +227,25 @@ namespace WELNEVEL.SystemEx.Utils
             {
                 return obj;
             }
+            object copied;
+            if (copies.TryGetValue(obj, out copied))
+                return copied;
             if (type.IsArray)
             {
-                Type t= type.GetElementType();
                 var array = (obj as Array);
-                Array lcCopiedArray = Array.CreateInstance(t, array.Length);
+                // A copy of the same shape; each element is then copied by its indices, taken
+                // from the row-major position i, so arrays of any rank are covered.
+                Array lcCopiedArray = (Array)array.Clone();
+                copies.Add(obj, lcCopiedArray);
+                int[] index = new int[array.Rank];
                 for (int i = 0; i < array.Length; i++)
                 {
-                    lcCopiedArray.SetValue(Process(array.GetValue(i)), i);
+                    for (int d = array.Rank - 1, rest = i; d >= 0; d--)
+                    {
+                        index[d] = array.GetLowerBound(d) + rest % array.GetLength(d);
+                        rest /= array.GetLength(d);
+                    }
+                    lcCopiedArray.SetValue(Process(array.GetValue(index), copies), index);
                 }
 
                 return Convert.ChangeType(lcCopiedArray, obj.GetType());
@@ -241,8 +254,11 @@ namespace WELNEVEL.SystemEx.Utils
             {
                 // The runtime type needs a parameterless constructor for Activator.CreateInstance.
                 object toret = Activator.CreateInstance(obj.GetType());
-                FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-                foreach (FieldInfo field in fields)
+                copies.Add(obj, toret);
+                // Each class of the hierarchy is read in turn, since private fields of a base class
+                // are only returned by that class.
+                for (Type declaring = type; declaring != null; declaring = declaring.BaseType)
+                foreach (FieldInfo field in declaring.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
                 {
                     object fileValue = field.GetValue(obj);
                     // A field whose name matches an event of the type is copied by reference, so
@@ -253,7 +269,7 @@ namespace WELNEVEL.SystemEx.Utils
                         field.SetValue(toret,fileValue);
                     }
                     else
-                        field.SetValue(toret, Process(fileValue));
+                        field.SetValue(toret, Process(fileValue, copies));
                     
                 }
                 return toret;

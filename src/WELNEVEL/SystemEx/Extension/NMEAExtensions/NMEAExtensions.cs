@@ -10,7 +10,8 @@ namespace WELNEVEL.SystemEx.Extension.NMEAExtensions
         public static string[] LatitudeDecimalDegreesToString(this double dm)
         {
             bool isPositive = dm >= 0;
-            dm = Math.Abs(dm);
+            // Rounded to the printed 0.0001 minute first, so minutes never show as 60.0000.
+            dm = Math.Round(Math.Abs(dm) * 600000) / 600000;
             byte d = (byte)dm;
             // For example, -12.5 becomes "1230.0000" and "S".
             return new string[]{
@@ -22,7 +23,7 @@ namespace WELNEVEL.SystemEx.Extension.NMEAExtensions
         public static string[] LongitudeDecimalDegreesToString(this double dm)
         {
             bool isPositive = dm >= 0;
-            dm = Math.Abs(dm);
+            dm = Math.Round(Math.Abs(dm) * 600000) / 600000;
             byte d = (byte)dm;
             return new string[]{
                 String.Format("{0:000}{1}", d, ((dm - d) * 60).ToString("00.0000", CultureInfo.InvariantCulture)),

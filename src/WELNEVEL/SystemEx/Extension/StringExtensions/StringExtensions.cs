@@ -101,10 +101,11 @@ namespace WELNEVEL.SystemEx.Extension.StringExtensions
         public static double ParseDouble(this string value)
         {
             var ret = 0.0;
-            // Tries the current culture first; only text that culture rejects is retried under
-            // en-US with commas turned into dots. If both fail, a FormatException is thrown, and a
-            // null value throws from Replace.
-            if (!double.TryParse(value, out ret)) ret = double.Parse(value.Replace(',', '.'), new CultureInfo("en-US", false));
+            // Tries the current culture first, without group separators, so that under en-US "1,5"
+            // is not read as 15; only text that culture rejects is retried under en-US with commas
+            // turned into dots. If both fail, a FormatException is thrown, and a null value throws
+            // from Replace.
+            if (!double.TryParse(value, NumberStyles.Float, CultureInfo.CurrentCulture, out ret)) ret = double.Parse(value.Replace(',', '.'), new CultureInfo("en-US", false));
             return ret;
         }
 
@@ -129,11 +130,11 @@ namespace WELNEVEL.SystemEx.Extension.StringExtensions
         public static double ParseDouble(this string value, double def, bool allowNaN)
         {
             var ret = 0.0;
-            // Same two-step order as the single-argument overload, but a failure gives def instead
-            // of throwing. NumberStyles.Any also lets the retry accept signs, exponents and
-            // currency symbols.
-            if (!double.TryParse(value, out ret)) {
-                if (!double.TryParse(value.Replace(',', '.'), NumberStyles.Any, new CultureInfo("en-US", false), out ret))
+            // Same two-step order as the single-argument overload, but a failure, null included,
+            // gives def instead of throwing. NumberStyles.Any also lets the retry accept signs,
+            // exponents and currency symbols.
+            if (!double.TryParse(value, NumberStyles.Float, CultureInfo.CurrentCulture, out ret)) {
+                if (!double.TryParse(value?.Replace(',', '.'), NumberStyles.Any, new CultureInfo("en-US", false), out ret))
                 {
                     ret = def;
                 }
@@ -523,7 +524,7 @@ namespace WELNEVEL.SystemEx.Extension.StringExtensions
         {
             Uri fullPath = new Uri(path1);
             Uri pathTo = new Uri(path2);
-            var result = pathTo.MakeRelativeUri(fullPath).ToString();
+            var result = Uri.UnescapeDataString(pathTo.MakeRelativeUri(fullPath).ToString());
             return result.Replace('/', '\\');
         }
 
