@@ -278,7 +278,7 @@ namespace WELNEVEL.SystemEx
             // initial/final bearings between points
             // The cosines are kept within -1..1, which rounding can leave for points on one meridian.
             double brngA = Math.Acos(Math.Max(-1, Math.Min(1, (Math.Sin(lat2) - Math.Sin(lat1) * Math.Cos(dist12)) / (Math.Sin(dist12) * Math.Cos(lat1)))));
-            if (double.IsNaN(brngA)) // protect against rounding
+            if (double.IsNaN(brngA)) // left only for NaN input, as rounding is clamped above
                 brngA = 0d;
             double brngB = Math.Acos(Math.Max(-1, Math.Min(1, (Math.Sin(lat1) - Math.Sin(lat2) * Math.Cos(dist12)) / (Math.Sin(dist12) * Math.Cos(lat2)))));
             double brng12, brng21;
@@ -340,22 +340,22 @@ namespace WELNEVEL.SystemEx
         internal void GetDMS(out int latDeg, out int latMin, out double latSec, out bool north,
                                 out int lonDeg, out int lonMin, out double lonSec, out bool east)
         {
-            // Rounded to the printed 0.01 second first, and minutes and seconds come from the whole
+            // Rounded to the printed 0.01 second first; what is past the degree becomes a whole
             // count of hundredths of a second, so seconds never show as 60.00.
             north = this.Latitude >= 0.0;
             double lat = Math.Round(Math.Abs(this.Latitude) * 360000.0) / 360000.0;
             latDeg = (int)Math.Floor(lat);
-            lat -= latDeg;
-            latMin = (int)Math.Floor(Math.Round(lat * 360000.0) / 6000.0);
+            lat = Math.Round((lat - latDeg) * 360000.0);
+            latMin = (int)Math.Floor(lat / 6000.0);
             // Example: 0.5125 degrees gives 30 minutes and 45 seconds.
-            latSec = Math.Round(lat * 360000.0) % 6000.0 / 100.0;
+            latSec = lat % 6000.0 / 100.0;
 
             east = this.Longitude >= 0.0;
             double lon = Math.Round(Math.Abs(this.Longitude) * 360000.0) / 360000.0;
             lonDeg = (int)Math.Floor(lon);
-            lon -= lonDeg;
-            lonMin = (int)Math.Floor(Math.Round(lon * 360000.0) / 6000.0);
-            lonSec = Math.Round(lon * 360000.0) % 6000.0 / 100.0;
+            lon = Math.Round((lon - lonDeg) * 360000.0);
+            lonMin = (int)Math.Floor(lon / 6000.0);
+            lonSec = lon % 6000.0 / 100.0;
         }
 
         /// <summary>
